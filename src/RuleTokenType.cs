@@ -1,0 +1,20 @@
+namespace MINELIX.LanguageArts {
+    /// <summary>
+    /// Types of tokens that can appear in rules.
+    /// </summary>
+    public enum RuleTokenType {
+        /// <summary>
+        /// Categories the tokenizer assigns to rule text. EndOfLine ends a rule.
+        /// </summary>
+        Character,
+        Direction,
+        Color,
+        ComparisonOperator,
+        LogicalBinary,
+        LogicalUnary,
+        Action,
+        Condition,
+        GridOccupant,
+        EndOfLine
+    }
+}
