@@ -100,7 +100,7 @@ namespace MINELIX.LanguageArts
                 PlayerButtonScript script = button.GetComponent<PlayerButtonScript>();
 
                 //When checking all solutions, disable all buttons
-                if (playerState == GridPlayerState.NotPlaying || playerState == GridPlayerState.StepMoving || playerState == GridPlayerState.CheckingAllSolutions) {
+                if (playerState == GridPlayerState.NotInPlayer || playerState == GridPlayerState.StepMoving || playerState == GridPlayerState.CheckingAllSolutions) {
                     //Disable all player buttons
                     button.interactable = false;
                 }
@@ -130,9 +130,9 @@ namespace MINELIX.LanguageArts
                 if (playerState != GridPlayerState.Editing) {
                     button.interactable = false;
                 }
-                else if (script.buttonType == ActiveGridButtonType.NotSet || script.buttonType == ActiveGridButtonType.Previous) {
-                    // The Previous button, or one not set, is enabled only when there is a start
-                    // grid before the current one.
+                else if (script.buttonType == ActiveGridButtonType.First || script.buttonType == ActiveGridButtonType.Previous) {
+                    // The First and Previous buttons are enabled only when there is a start grid
+                    // before the current one.
                     button.interactable = (Data.CurrentLevel.CurrentStartGridIndex > 0);
                 }
                 else {
@@ -347,7 +347,7 @@ namespace MINELIX.LanguageArts
                     gameText.text = pawn.LiteralValue.ToString();
                     // If this is the selected pawn, change rule set
                     if (pawn.IsSelected) {
-                        GameControllerScript.GetInstance().rulesController.SetEditableRuleSet(pawn.LiteralValue.ToString(), muteTtS: false, editTimerPenalty: false);
+                        GameControllerScript.GetInstance().rulesController.SetEditableRuleSet(pawn.LiteralValue.ToString(), createIfNone: false, showDebugInfo: false);
                     }
                 }
             }

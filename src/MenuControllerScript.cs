@@ -53,7 +53,7 @@ namespace MINELIX.LanguageArts
             }
             else if (itemName == "Copy")
             {
-                if (data == null || data.CurrentGameState == GameState.None)
+                if (data == null || data.CurrentGameState == GameState.SplashScreen)
                     return false;
                 if (data.CurrentLevel == null || data.CurrentLevel.Rules == null)
                     return false;
@@ -64,7 +64,7 @@ namespace MINELIX.LanguageArts
             }
             else if (itemName == "Paste")
             {
-                if (data == null || data.CurrentGameState == GameState.None)
+                if (data == null || data.CurrentGameState == GameState.SplashScreen)
                     return false;
                 if (this.gameController.Data.CurrentGameState != GameState.InEditor)
                     return false;
@@ -77,12 +77,12 @@ namespace MINELIX.LanguageArts
             }
             else if (itemName == "Career Progress...")
             {
-                if (data == null || data.CurrentGameState == GameState.None)
+                if (data == null || data.CurrentGameState == GameState.SplashScreen)
                     return false;
             }
             else if (itemName == "Personal Evaluation...")
             {
-                if (data == null || data.CurrentGameState == GameState.None)
+                if (data == null || data.CurrentGameState == GameState.SplashScreen)
                     return false;
                 // Personal Evaluation stays locked until the level at group 3, index 3 of
                 // AllLevels has been solved. AllLevels must hold at least that many entries.
@@ -196,7 +196,7 @@ namespace MINELIX.LanguageArts
 
             if (itemName == "Career Progress...")
             {
-                if (this.menuView.achievementsWindow != null && GameData.GetInstance().CurrentGameState != GameState.None)
+                if (this.menuView.achievementsWindow != null && GameData.GetInstance().CurrentGameState != GameState.SplashScreen)
                 {
                     // This item toggles the window. Opening it hides the evaluation window, so
                     // only one of the two is shown at a time.
@@ -215,7 +215,7 @@ namespace MINELIX.LanguageArts
 
             if (itemName == "Personal Evaluation...")
             {
-                if (this.menuView.evaluationWindow != null && GameData.GetInstance().CurrentGameState != GameState.None)
+                if (this.menuView.evaluationWindow != null && GameData.GetInstance().CurrentGameState != GameState.SplashScreen)
                 {
                     // Works the same way as Career Progress: it toggles this window and hides the
                     // achievements window while this one is open.

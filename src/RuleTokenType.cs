@@ -7,6 +7,7 @@ namespace MINELIX.LanguageArts {
         /// Categories the tokenizer assigns to rule text. EndOfLine ends a rule.
         /// </summary>
         Character,
+        Punctuation = Character,
         Direction,
         Color,
         ComparisonOperator,

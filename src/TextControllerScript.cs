@@ -25,7 +25,7 @@ namespace MINELIX.LanguageArts {
         internal GameData Data { get; set; }
 
         public void AdvanceDialogButtonClick() {
-            if (this.Data.CurrentGameState == GameState.MainMenu) {
+            if (this.Data.CurrentGameState == GameState.SplashScreen) {
                 this.gameController.StartGame();
                 return;
             }

@@ -123,7 +123,7 @@ namespace MINELIX.LanguageArts
 			characterTextField.text = this.FormatDialogText(statement);
 			
 			// Set the UI for the response type
-			if (statement.Response == DialogResponseType.Closing)
+			if (statement.Response == DialogResponseType.ClickAdvance)
 			{
 				this.playerInputPanel.gameObject.SetActive(false);
 				this.exitButton.gameObject.SetActive(this.ShouldShowExitButton());

@@ -14,5 +14,6 @@ namespace MINELIX.LanguageArts.Scripts
         Step,
         Play,
         PlayFaster,
+        NotSet,
     }
 }

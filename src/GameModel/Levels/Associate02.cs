@@ -235,27 +235,27 @@ namespace MINELIX.LanguageArts.GameModel.Levels
                 "Your first assignments went over very well. Our customers are happy, which means I am happy, and keeping me happy tends to be very good for your annual reviews."
             ));
             IntroDialog.Statements.Add(new DialogStatement(
-                Character.NewEmployee1, DialogResponseType.ClickAdvance, speaker: null,
+                Character.NewEmployee1, DialogResponseType.ClickAdvance, reference: null,
                 "Annual reviews?! I don't know if I can handle that kind of pressure."
             ));
             IntroDialog.Statements.Add(new DialogStatement(
-                Character.Manager, DialogResponseType.ClickAdvance, speaker: null,
+                Character.Manager, DialogResponseType.ClickAdvance, reference: null,
                 "Let me give you some advice as an experienced industry expert. Doing your best work is really all about breathing."
             ));
             IntroDialog.Statements.Add(new DialogStatement(
-                Character.Manager, DialogResponseType.ClickAdvance, speaker: null,
+                Character.Manager, DialogResponseType.ClickAdvance, reference: null,
                 "Bring your mind to a higher plane where only you and the work in front of you exist. Feel only the gentle air circulating inside you as you tease out the mysteries before you."
             ));
             IntroDialog.Statements.Add(new DialogStatement(
-                Character.Manager, DialogResponseType.ClickAdvance, speaker: null,
+                Character.Manager, DialogResponseType.ClickAdvance, reference: null,
                 "I've heard that really helps. Also I think if you were to stop breathing that would be bad for the company. Anyway, here's your next assignment."
             ));
             IntroDialog.Statements.Add(new DialogStatement(
-                Character.NewEmployee2, DialogResponseType.ClickAdvance, speaker: null,
+                Character.NewEmployee2, DialogResponseType.ClickAdvance, reference: null,
                 "These are starting to get more complicated. I'm not sure about breathing, but I do think the <b>PASS</b> action may be helpful on this one."
             ));
             IntroDialog.Statements.Add(new DialogStatement(
-                Character.Computer, DialogResponseType.PlayerInput, speaker: null,
+                Character.Computer, DialogResponseType.PlayerInput, reference: null,
                 "Goal: " + Goal
             ));
         }
@@ -270,19 +270,19 @@ namespace MINELIX.LanguageArts.GameModel.Levels
             OutroDialog.Statements.Add(new DialogStatement(
                 Character.NewEmployee1,
                 DialogResponseType.ClickAdvance,
-                speaker: null,
+                reference: null,
                 text: "The song that hit #50 for 1974 was The Air That I Breathe by The Hollies. I may need to go listen to that again."
             ));
             OutroDialog.Statements.Add(new DialogStatement(
                 Character.NewEmployee2,
                 DialogResponseType.ClickAdvance,
-                speaker: null,
+                reference: null,
                 text: "I think things around here might be more like Every Breath You Take by The Police."
             ));
             OutroDialog.Statements.Add(new DialogStatement(
                 Character.NewEmployee1,
                 DialogResponseType.PlayerInput,
-                speaker: null,
+                reference: null,
                 text: "Wow, yeah. Number 1 in 1984. Good call."
             ));
         }

@@ -214,13 +214,13 @@ namespace MINELIX.LanguageArts.GameModel.Levels
             OutroDialog.Statements.Add(new DialogStatement(
                 Character.Manager,
                 DialogResponseType.ClickAdvance,
-                speaker: null,
+                reference: null,
                 text: "Fantastic. {NPC:REC}, it looks like it's finally time to retire that permanent marker of yours."
             ));
             OutroDialog.Statements.Add(new DialogStatement(
                 Character.Receptionist,
                 DialogResponseType.PlayerInput,
-                speaker: null,
+                reference: null,
                 text: "Well bless your little hearts, looking after me so. I just knew y'all were the bee's knees."
             ));
         }

@@ -239,19 +239,19 @@ namespace MINELIX.LanguageArts.GameModel.Levels
             OutroDialog.Statements.Add(new DialogStatement(
                 Character.NewEmployee1,
                 DialogResponseType.ClickAdvance,
-                speaker: null,
+                reference: null,
                 text: "This is kind of fun. I really like numbers better than letters anyway."
             ));
             OutroDialog.Statements.Add(new DialogStatement(
                 Character.NewEmployee2,
                 DialogResponseType.ClickAdvance,
-                speaker: null,
+                reference: null,
                 text: "Hey, did you guys hear about the puzzle club started by some of the older engineers here?"
             ));
             OutroDialog.Statements.Add(new DialogStatement(
                 Character.NewEmployee2,
                 DialogResponseType.PlayerInput,
-                speaker: null,
+                reference: null,
                 text: "I'll ask them to add you to the group."
             ));
         }

@@ -205,19 +205,19 @@ namespace MINELIX.LanguageArts.GameModel.Levels
             OutroDialog.Statements.Add(new DialogStatement(
                 Character.NewEmployee1,
                 DialogResponseType.ClickAdvance,
-                speaker: null,
+                reference: null,
                 text: "These remind me of elementary school."
             ));
             OutroDialog.Statements.Add(new DialogStatement(
                 Character.NewEmployee2,
                 DialogResponseType.ClickAdvance,
-                speaker: null,
+                reference: null,
                 text: "Hey wait a minute. This one is signed at the top, Daisy Hollister. Are we doing {NPC:BOS}'s daughter's homework?"
             ));
             OutroDialog.Statements.Add(new DialogStatement(
                 Character.Manager,
                 DialogResponseType.PlayerInput,
-                speaker: null,
+                reference: null,
                 text: "Just testing out a new potential market space with some real world data is all. Nothing to see here. Why do they make elementary school so hard these days anyway?"
             ));
         }

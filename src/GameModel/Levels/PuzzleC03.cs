@@ -1,6 +1,5 @@
 using MINELIX.LanguageArts.GameModel;
 using MINELIX.LanguageArts.GridModel;
-using MINELIX.LanguageArts.Math;
 using MINELIX.LanguageArts.RuleModel;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using System;
 using MINELIX.LanguageArts.GameModel;
 using MINELIX.LanguageArts.GridModel;
-using MINELIX.LanguageArts.Math;
 using MINELIX.LanguageArts.RuleModel;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using MINELIX.LanguageArts.GridModel;
-using MINELIX.LanguageArts.Persistence;
 using MINELIX.LanguageArts.RuleModel;
 using System;
 using System.Collections.Generic;
