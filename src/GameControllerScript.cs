@@ -1298,6 +1298,7 @@ namespace MINELIX.LanguageArts
             // The command handler must hold this controller before any input arrives.
             CommandHandler commandHandler = CommandHandler.GetInstance();
             commandHandler.GameController = this;
+            this.textInput.onEndEdit.AddListener(this.HandleUserTextInput);
             this.Data.CurrentGameState = GameState.SplashScreen;
             this.Data.LoadFileData();
         }
