@@ -113,7 +113,7 @@ namespace MINELIX.LanguageArts
                         @"There's never a better time than now to make a good impression. Work's waiting for you at your computer. Have at it.");
                     this.textController.ShowDialog(ds);
                 }
-                else if (this.Data.AllLevels.Count < 3 || this.Data.AllLevels[2].IsVisibleInLevelSelect == false)
+                else if (this.Data.AllLevels.Count > 3 && this.Data.AllLevels[3].IsVisibleInLevelSelect)
                 {
                     DialogStatement ds = new DialogStatement(Character.President, DialogResponseType.Wait, null,
                         @"What a fantastic day to solve new problems and shape the world's future. So nice to see my Senior Language Engineer back at work.");
@@ -127,6 +127,7 @@ namespace MINELIX.LanguageArts
                 }
                 this.levelSelectController.ShowLevelSelectionUI();
                 this.levelSelectController.UpdateLevelSelection();
+                this.Data.CurrentGameState = GameState.InLevelSelect;
             }
             else
             {
@@ -255,6 +256,7 @@ namespace MINELIX.LanguageArts
             this.SaveGameData();
             this.textController.ClearPlayerInputHistory();
             this.textController.textView.ShowWaitingUI();
+            this.Data.CurrentGameState = GameState.InLevelSelect;
             this.gameView.ShowLevelSelectUI();
             this.levelSelectController.levelSelectView.UpdateAvailableLevels();
             this.levelSelectController.levelSelectView.UpdateSolutions();
@@ -943,8 +945,8 @@ namespace MINELIX.LanguageArts
                     return;
                 }
 
-                // tokens cannot be empty here because of the earlier check.
-                if (tokens.Length == 0)
+                // A lone ':' has no rule set name before it.
+                if (tokens[0].Length == 1)
                 {
                     this.ShowUserInputError(text, "When requesting to switch or create rule sets, you need to provide a rule set name before the ':'");
                     return;
@@ -1078,6 +1080,7 @@ namespace MINELIX.LanguageArts
                         {
                             this.Data.PlayerName = newName;
                             this.SaveGameData();
+                            return;
                         }
                     }
                 }
@@ -1157,9 +1160,9 @@ namespace MINELIX.LanguageArts
             {
                 StringBuilder rpeMessage = new StringBuilder();
                 rpeMessage.Append("  ");
-                // The caret is shifted two more spaces than rpe.Index, which lines it up under the
-                // rule as it appears after the "> " prefix.
-                for (int i = 0; i < rpe.Index; i++)
+                // The caret is shifted two more spaces than rpe.Index, and past the "N. " prefix of
+                // a replacement, which lines it up under the rule as it appears after the "> " prefix.
+                for (int i = 0; i < rpe.Index + (text.Length - ruleText.Length); i++)
                 {
                     rpeMessage.Append(' ');
                 }

@@ -277,6 +277,7 @@ namespace MINELIX.LanguageArts
                 }
                 else
                 {
+                    this.StartMenuClose = DateTime.MinValue;
                     // A hovered menu wins over a hovered header. Having both at once is only
                     // logged.
                     var activeMenuType = MenuHeaderType.None;

@@ -180,9 +180,8 @@ namespace MINELIX.LanguageArts
             group.IsVisibleInLevelSelect = this.isVisibleInLevelSelect;
             foreach (var level in group.Levels)
             {
-                // A user-defined level must match both name and hash, and the method returns after
-                // the first match. That return also ends the walk over every later level in the
-                // group.
+                // A user-defined level must match both name and hash, and its search ends at the
+                // first match.
                 var testUserDefinedLevel = level as GameModel.Levels.UserDefinedLevel;
                 foreach (var item in this.levels)
                 {
@@ -199,7 +198,7 @@ namespace MINELIX.LanguageArts
                             continue;
                         }
                         item.Merge(level);
-                        return;
+                        break;
                     }
                     if (item.id != level.ID)
                     {

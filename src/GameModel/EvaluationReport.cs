@@ -245,7 +245,9 @@ namespace MINELIX.LanguageArts.GameModel
 				GameLevelGroup levels = this.Data.AllLevels [ i ];
 
 				foreach (GameLevel level in levels.Levels) {
-					total += level.BestSolution.Rules;
+					if (level.HasBeenSolved) {
+						total += level.BestSolution.Rules;
+					}
 				}
 			}
 

@@ -133,7 +133,7 @@ namespace MINELIX.LanguageArts.GameModel
                             }
                             else if (line.StartsWith("Outro:"))
                             {
-                                if (result.IntroDialog.Statements.Count >= 4)
+                                if (result.OutroDialog.Statements.Count >= 4)
                                 {
                                     throw new UserLevelParseException(fileName, "A maximum of 4 outro dialog lines is allowed per level.");
                                 }
@@ -169,8 +169,11 @@ namespace MINELIX.LanguageArts.GameModel
                 }
             }
 
-            // This stays null if the file ends before the sixth line, because the level is only
-            // created once a line follows the header.
+            // A file that ends within its header, or before its grids, is not a valid level.
+            if (result == null || result.StartGrids.Count < Math.Max(expectedGridCount, 1))
+            {
+                throw new UserLevelParseException(fileName, "The file ended before the level's header and grids were complete.");
+            }
             return result;
         }
 
@@ -254,14 +257,14 @@ namespace MINELIX.LanguageArts.GameModel
         /// <param name="lineNumber"></param>
         private void UpdateWalls(PuzzleGrid grid, char[,] gridSource, string fileName, int lineNumber)
         {
-            // The loops start at 1, so only interior top and left walls are read. Characters on
-            // the outer boundary are never examined.
-            for (var i = 1; i < grid.Rows; i++)
+            // Top walls are read from row 1 and left walls from column 1, so only interior walls
+            // are read. Characters on the outer boundary are never examined and count as open.
+            for (var i = 0; i < grid.Rows; i++)
             {
-                for (var j = 1; j < grid.Columns; j++)
+                for (var j = 0; j < grid.Columns; j++)
                 {
                     // Read top wall for (i, j)
-                    var wallChar = gridSource[i * 2, j * 2 + 1];
+                    var wallChar = i > 0 ? gridSource[i * 2, j * 2 + 1] : '-';
 
                     // In an interior wall slot, '-' means open and '=' means a wall. Any other
                     // character is rejected.
@@ -277,7 +280,7 @@ namespace MINELIX.LanguageArts.GameModel
                     }
 
                     // Read left wall for (i, j)
-                    wallChar = gridSource[i * 2 + 1, j * 2];
+                    wallChar = j > 0 ? gridSource[i * 2 + 1, j * 2] : '|';
                     // In a vertical wall slot, '|' means open and '/' means a wall.
                     if ((wallChar != '|') && (wallChar != '/'))
                     {
@@ -399,7 +402,7 @@ namespace MINELIX.LanguageArts.GameModel
 
                     // The character solution is copied as-is. Only colour solutions have each
                     // character checked as a colour ID.
-                    if (validateColorIDs)
+                    if (validateColorIDs && cellChar != ' ' && cellChar != '~')
                     {
                         var color = GridCellColor.GetColorByID(cellChar);
 
@@ -408,6 +411,7 @@ namespace MINELIX.LanguageArts.GameModel
                             throw new UserLevelParseException(fileName, string.Format("Unknown color ID '{0}' found at line {1}, column {2}", cellChar,
                                                                                       lineNumber + i * 2 + 1, j * 2 + 1));
                         }
+                        cellChar = color.ID;
                     }
 
                     sb.Append(cellChar);
@@ -518,6 +522,7 @@ namespace MINELIX.LanguageArts.GameModel
                     // Update the line numbers for color parsing if color is used
                     if (level.IsColorEnabled)
                     {
+                        grid.IsColorEnabled = true;
                         this.AddInitialColors(grid, startColors, fileName, lineNumber);
                         lineNumber += (grid.Rows + 1) * 2;
                     }

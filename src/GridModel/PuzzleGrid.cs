@@ -638,11 +638,10 @@ namespace MINELIX.LanguageArts.GridModel
 								GridCell targetCell = FindCellInDirection(row, col,
 									currentCell.Occupant.DesiredAction.Direction);
 
-								// targetCell is used without a null check, so a direction that
-								// points off the grid cannot be used here.
+								// A direction that points off the grid counts as 0, like an empty cell.
 								currentCell.Occupant.LiteralValue =
 										Math.Min(currentCell.Occupant.NumericValue +
-											     targetCell.NumericValue, 9).ToString()[0];
+											     (targetCell == null ? 0 : targetCell.NumericValue), 9).ToString()[0];
 
 							}
 						}
@@ -669,7 +668,7 @@ namespace MINELIX.LanguageArts.GridModel
 
 								currentCell.Occupant.LiteralValue =
 									Math.Max(currentCell.Occupant.NumericValue -
-										targetCell.NumericValue, 0).ToString()[0];
+										(targetCell == null ? 0 : targetCell.NumericValue), 0).ToString()[0];
 
 							}
 						}

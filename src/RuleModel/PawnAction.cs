@@ -98,12 +98,12 @@ namespace MINELIX.LanguageArts.RuleModel {
 						rt.ReadNextToken();
 					}
 					else {
-						throw new RuleParsingException(rt, string.Format("Expected either a direction or a digit to follow the {0} action.", token.TokenValue));
+						throw new RuleParsingException(rt, string.Format("Expected either a direction or a digit to follow the {0} action.", ActionType == PawnActionType.Add ? "ADD" : "SUB"));
 					}
 				}
 				
 				else {
-					throw new RuleParsingException(rt, string.Format("Expected either a direction or a digit to follow the {0} action.", token.TokenValue));
+					throw new RuleParsingException(rt, string.Format("Expected either a direction or a digit to follow the {0} action.", ActionType == PawnActionType.Add ? "ADD" : "SUB"));
 				}
 							
 			}

@@ -162,7 +162,7 @@ namespace MINELIX.LanguageArts.Scripts
                 }
                 else if (this.IsDecimalPressed && !currentNumberString.Contains("."))
                 {
-                    this.CurrentNumber += (digit / 10);
+                    this.CurrentNumber += (this.CurrentNumber < 0 ? -digit : digit) / 10;
                     this.PadZeros = 0;
                 }
                 else

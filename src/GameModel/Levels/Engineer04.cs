@@ -34,7 +34,7 @@ namespace MINELIX.LanguageArts.GameModel.Levels
                 } else if (startText[i] == '*') {//toggle deleting
                     isDeleting = !isDeleting;
                     expected.Append(' ');
-                } else if (i == 0 && startText[i] == ' ') {//no message, don't change the character
+                } else if (i == 0) {//page number, must remove
                     expected.Append(' ');
                 } else {
                     expected.Append(isDeleting ? ' ' : startText[i]);

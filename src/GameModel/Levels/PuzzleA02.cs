@@ -178,7 +178,7 @@ namespace MINELIX.LanguageArts.GameModel.Levels
             Clues = new List<string>();
 
             Clues.Add(
-                "Six people attended a party with first names Alice, Beau, Charlie, Debbie, Eric, and Frank, and last names Rodgers, Smith, Tanner, Uldman, Vicker, and Walton. Determine the order each arrived to the party and place that number in line with their initials.");
+                "Six people attended a party with first names Alice, Beau, Charlie, Debbie, Erin, and Frank, and last names Rodgers, Smith, Tanner, Uldman, Vicker, and Walton. Determine the order each arrived to the party and place that number in line with their initials.");
             
             Clues.Add(
                 "Mr. Uldman, a neighbor to the host, arrived at the party before Alice, a socialite who considered herself fashionably late.");

@@ -59,8 +59,7 @@ namespace MINELIX.LanguageArts.GameModel.Levels
                     // If we don't have an occupant, then the color should be white still
                     if (startCell.HasOccupant == false)
                     {
-                        // This checks the start grid's color, not the check grid's.
-                        if (startCell.Color != GridCellColor.White)
+                        if (checkCell.Color != GridCellColor.White)
                         {
                             return false;
                         }
