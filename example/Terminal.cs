@@ -108,8 +108,11 @@ namespace MINELIX.LanguageArts.Example
                 case "/screen":
                     this.PrintScreen();
                     break;
+                case "/copy":
+                    GUIUtility.systemCopyBuffer = argument.Replace("\\n", "\n");
+                    break;
                 default:
-                    Console.WriteLine("Commands: /click NAME, /hover NAME, /leave, /key up, /key down, /drag NAME DX DY, /wait, /screen");
+                    Console.WriteLine("Commands: /click NAME, /hover NAME, /leave, /key up, /key down, /drag NAME DX DY, /wait, /screen, /copy TEXT");
                     break;
             }
         }
@@ -236,7 +239,9 @@ namespace MINELIX.LanguageArts.Example
                 Text text = go.GetComponent<Text>();
                 if (text != null && text.text.Length > 0)
                 {
-                    Console.WriteLine(Terminal.ColorTag(text.color) + text.text);
+                    Image mark = text.transform.parent == null ? null : text.transform.parent.GetChild(0).GetComponent<Image>();
+                    bool isTicked = mark != null && mark.name == "Check Mark" && mark.color.Equals(text.color);
+                    Console.WriteLine((isTicked ? "✓ " : string.Empty) + Terminal.ColorTag(text.color) + text.text);
                 }
                 if (go.GetComponent<InputField>() != null)
                 {
