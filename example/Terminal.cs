@@ -28,6 +28,7 @@ namespace MINELIX.LanguageArts.Example
         private List<GameObject> hovered = new List<GameObject>();
         private volatile bool isEndOfInput;
         private bool isWaiting;
+        private DateTime waitEnd;
         private bool isShowingInput;
 
         internal bool IsInputFinished { get { return this.isEndOfInput && this.lines.IsEmpty && !this.isWaiting; } }
@@ -67,7 +68,7 @@ namespace MINELIX.LanguageArts.Example
 
         private void Update()
         {
-            if (this.isWaiting && SceneHost.IsAnyCoroutineRunning)
+            if (this.isWaiting && (SceneHost.IsAnyCoroutineRunning || DateTime.Now < this.waitEnd))
             {
                 return;
             }
@@ -103,7 +104,9 @@ namespace MINELIX.LanguageArts.Example
                     this.Drag(argument);
                     break;
                 case "/wait":
+                    int milliseconds;
                     this.isWaiting = true;
+                    this.waitEnd = DateTime.Now.AddMilliseconds(int.TryParse(argument, out milliseconds) ? milliseconds : 0);
                     break;
                 case "/screen":
                     this.PrintScreen();
@@ -112,7 +115,7 @@ namespace MINELIX.LanguageArts.Example
                     GUIUtility.systemCopyBuffer = argument.Replace("\\n", "\n");
                     break;
                 default:
-                    Console.WriteLine("Commands: /click NAME, /hover NAME, /leave, /key up, /key down, /drag NAME DX DY, /wait, /screen, /copy TEXT");
+                    Console.WriteLine("Commands: /click NAME, /hover NAME, /leave, /key up, /key down, /drag NAME DX DY, /wait [MS], /screen, /copy TEXT");
                     break;
             }
         }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Threading;
 
 namespace MINELIX.LanguageArts.Tests
 {
@@ -41,8 +40,7 @@ namespace MINELIX.LanguageArts.Tests
         }
 
         /// <summary>
-        /// Feeds the lines as the program's input and returns what it printed. A line "@pause N"
-        /// waits N milliseconds before the next line.
+        /// Feeds the lines as the program's input and returns what it printed.
         /// </summary>
         internal static string Run(string dataFolder, IEnumerable<string> lines)
         {
@@ -61,11 +59,6 @@ namespace MINELIX.LanguageArts.Tests
                 var errors = process.StandardError.ReadToEndAsync();
                 foreach (string line in lines)
                 {
-                    if (line.StartsWith("@pause "))
-                    {
-                        Thread.Sleep(int.Parse(line.Substring(7)));
-                        continue;
-                    }
                     process.StandardInput.WriteLine(line);
                 }
                 process.StandardInput.Close();
