@@ -83,7 +83,8 @@ namespace MINELIX.LanguageArts.Tests
         }
 
         /// <summary>
-        /// A save of a player who has solved the last senior level, written by the game's own save.
+        /// A save of a player whose senior group is open and who has solved its last level, written
+        /// by the game's own save.
         /// </summary>
         private static string SeniorSave()
         {
@@ -97,6 +98,7 @@ namespace MINELIX.LanguageArts.Tests
             try
             {
                 senior.BestSolution.Rules = 12;
+                data.AllLevels.Skip(1).Take(3).ToList().ForEach(g => g.IsVisibleInLevelSelect = true);
                 data.PlayerName = "Dana";
                 data.EvaluationReport = null;
                 controller.SaveGameData();
@@ -104,6 +106,7 @@ namespace MINELIX.LanguageArts.Tests
             finally
             {
                 senior.BestSolution.Rules = -1;
+                data.AllLevels.Skip(1).Take(3).ToList().ForEach(g => g.IsVisibleInLevelSelect = false);
                 data.PlayerName = name;
                 data.EvaluationReport = report;
                 Environment.SetEnvironmentVariable("LANGUAGEARTS_DATA", null);
@@ -115,10 +118,12 @@ namespace MINELIX.LanguageArts.Tests
         public void CareerProgressAndPersonalEvaluationWindows()
         {
             string[] reports = { "/click Reports", "/click Personal Evaluation...", "/screen", "/click Close Personal Evaluation" };
-            string[] screens = MenuTests.Screens(ExampleRun.Run(MenuTests.SeniorSave(), new[] { "/click Splash Screen" }.Concat(reports)
+            string output = ExampleRun.Run(MenuTests.SeniorSave(), new[] { "/click Splash Screen" }.Concat(reports)
                 .Concat(new[] { "/click Heading Up", "/click Create", "/wait" }).Concat(Enumerable.Repeat("/click Next...", 8))
                 .Concat(new[] { "NEVER MOVE DN", "ALWAYS MOVE UP", "/click PlayFaster", "/wait", "/click Next...", "/click Next...", "~RegenerateEvaluationReport" }).Concat(reports)
-                .Concat(new[] { "/click Reports", "/click Career Progress...", "/screen" })));
+                .Concat(new[] { "/click Reports", "/click Career Progress...", "/screen" }));
+            Assert.Contains("Evan: What a fantastic day to solve new problems and shape the world's future.", output);
+            string[] screens = MenuTests.Screens(output);
             Assert.Contains("<b>Name:</b> Dana\n", screens[0]);
             Assert.Contains("<b>Rating:</b> N/A\n", screens[0]);
             Assert.Contains("<b>Manager's Comments:</b>\n\nReport not yet available.", screens[0]);

@@ -45,7 +45,7 @@ namespace MINELIX.LanguageArts.Tests
         /// Gives the work levels (groups 1 to 3) fresh statistics with the given totals, and
         /// returns the report made from them.
         /// </summary>
-        private static string ReportFor(int entries, int errors, int hints)
+        internal static string ReportFor(int entries, int errors, int hints)
         {
             GameData data = GameData.GetInstance();
             foreach (GameLevel level in data.AllLevels.Skip(1).Take(3).SelectMany(g => g.Levels))

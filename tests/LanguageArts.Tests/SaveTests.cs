@@ -46,11 +46,14 @@ namespace MINELIX.LanguageArts.Tests
             ExampleRun.Run(folder, ExampleRun.HeadingUp.Concat(new[] { "NEVER MOVE DN", "ALWAYS MOVE UP", "/click PlayFaster", "/wait", "Exit" }));
             string output = ExampleRun.Run(folder, new[]
             {
-                "/click Splash Screen", "/click Heading Up", "/screen", "/click Reports", "/click Career Progress...", "/screen",
+                "/click Splash Screen", "/click File", "/screen", "/click Heading Up", "/screen", "/click Reports", "/click Career Progress...", "/screen",
                 "/click Close Career Progress", "/click Load", "/wait", "/screen", "Exit",
             });
             Assert.Contains("Betsy: Oh, hello dear. Welcome back from your little break.", output);
             string[] screens = output.Split(new[] { "---- screen ----" }, System.StringSplitOptions.None);
+            Assert.Contains("[white] File\n", screens[1]);
+            Assert.Contains("\nSave\nQuit\n", screens[1]);
+            screens = screens.Skip(1).ToArray();
             Assert.Contains("Heading Up <color=green>√</color>", screens[1]);
             Assert.Contains("Load\n2\n3\n6\nCreate", screens[1]);
             Assert.Contains("Best:\n2\n3\n6\n", screens[1]);
