@@ -76,6 +76,14 @@ namespace MINELIX.LanguageArts.Tests
         }
 
         /// <summary>
+        /// The text of each /screen in the output, in order.
+        /// </summary>
+        internal static string[] Screens(string output)
+        {
+            return output.Split(new[] { "---- screen ----" }, StringSplitOptions.None).Skip(1).Select(s => s.Substring(0, s.IndexOf("----------------", StringComparison.Ordinal))).ToArray();
+        }
+
+        /// <summary>
         /// The text of the last /screen in the output.
         /// </summary>
         internal static string LastScreen(string output)

@@ -14,15 +14,10 @@ namespace MINELIX.LanguageArts.Tests
     /// </summary>
     public class MenuTests
     {
-        private static string[] Screens(string output)
-        {
-            return output.Split(new[] { "---- screen ----" }, StringSplitOptions.None).Skip(1).Select(s => s.Substring(0, s.IndexOf("----------------"))).ToArray();
-        }
-
         [Fact]
         public void MenusOpenFollowThePointerAndCloseWithDisabledItemsGray()
         {
-            string[] screens = MenuTests.Screens(ExampleRun.Run(new[]
+            string[] screens = ExampleRun.Screens(ExampleRun.Run(new[]
             {
                 "/click Edit", "/screen", "/hover File", "/screen", "/click Save", "/leave", "/wait 500", "/screen",
             }, ExampleRun.HeadingUp, new[] { "/click Edit", "/screen", "/click Help", "/leave", "/wait 500", "/screen" }));
@@ -41,7 +36,7 @@ namespace MINELIX.LanguageArts.Tests
         [Fact]
         public void AMenuLeftBrieflyStillWaitsBeforeClosing()
         {
-            string[] screens = MenuTests.Screens(ExampleRun.Run(new[]
+            string[] screens = ExampleRun.Screens(ExampleRun.Run(new[]
             {
                 "/click File", "/leave", "/wait 150", "/hover File", "/wait 300", "/leave", "/screen", "/wait 500", "/screen",
             }));
@@ -58,7 +53,7 @@ namespace MINELIX.LanguageArts.Tests
                 "/click Close About This Computer", "/click Orange", "/click Calculator", "/click 1", "/click 2", "/click +", "/click 7", "/click =", "/screen",
                 "/click 1", "/click /", "/click 0", "/click =", "/screen", "/click C", "/screen", "/click Close Calculator", "/screen",
             });
-            string[] screens = MenuTests.Screens(output);
+            string[] screens = ExampleRun.Screens(output);
             Assert.Contains("About This Computer\nValentia by Orange Computers\nv 1.1.191015\n", screens[0]);
             Assert.Contains("About This Computer Header is now at (542, 522)", output);
             Assert.Contains("About This Computer Header is now at (852, 522)", output);
@@ -123,7 +118,7 @@ namespace MINELIX.LanguageArts.Tests
                 .Concat(new[] { "NEVER MOVE DN", "ALWAYS MOVE UP", "/click PlayFaster", "/wait", "/click Next...", "/click Next...", "~RegenerateEvaluationReport" }).Concat(reports)
                 .Concat(new[] { "/click Reports", "/click Career Progress...", "/screen" }));
             Assert.Contains("Evan: What a fantastic day to solve new problems and shape the world's future.", output);
-            string[] screens = MenuTests.Screens(output);
+            string[] screens = ExampleRun.Screens(output);
             Assert.Contains("<b>Name:</b> Dana\n", screens[0]);
             Assert.Contains("<b>Rating:</b> N/A\n", screens[0]);
             Assert.Contains("<b>Manager's Comments:</b>\n\nReport not yet available.", screens[0]);
@@ -142,7 +137,7 @@ namespace MINELIX.LanguageArts.Tests
                 "ALWAYS MOVE UP", "C:", "NEVER MOVE DN", "/click Edit", "/click Copy", "Delete Rule Set", "Delete Rule Set", "/screen",
                 "/click Edit", "/click Paste", "/screen", "List", "/copy MOVE IT\\nNOW", "/click Edit", "/click Paste",
             });
-            string[] screens = MenuTests.Screens(output);
+            string[] screens = ExampleRun.Screens(output);
             Assert.DoesNotContain("ALWAYS MOVE UP\nALL", screens[0]);
             Assert.Contains("<b> 1. </b> ALWAYS MOVE UP\nALL\n", screens[1]);
             Assert.Contains("> List\nCurrently defined rule sets: ALL, C", output);
@@ -164,7 +159,7 @@ namespace MINELIX.LanguageArts.Tests
             }));
             Assert.Contains("Language Arts: Welcome to the Language Arts Help menu.", output);
             Assert.Contains("(font 14) Language Arts: > List", output);
-            string[] screens = MenuTests.Screens(output);
+            string[] screens = ExampleRun.Screens(output);
             Assert.Contains("✓ [white] Hot\n", screens[0]);
             Assert.DoesNotContain("✓", screens[1]);
             Assert.DoesNotContain("> ALWAYS MOVE UP", output);
@@ -174,7 +169,7 @@ namespace MINELIX.LanguageArts.Tests
         [Fact]
         public void HelpBubblesShowOnlyWithHelpOn()
         {
-            string[] screens = MenuTests.Screens(ExampleRun.Run(ExampleRun.Intro, new[]
+            string[] screens = ExampleRun.Screens(ExampleRun.Run(ExampleRun.Intro, new[]
             {
                 "/click Heading Up", "/hover Solution 1", "/screen", "/click Help Toggle", "/hover Solution 1", "/screen", "/leave", "/screen",
                 "/click Create", "/wait",
@@ -194,7 +189,7 @@ namespace MINELIX.LanguageArts.Tests
         [Fact]
         public void TheClockShowsTheTimeAndBrieflyTheDate()
         {
-            string[] screens = MenuTests.Screens(ExampleRun.Run(new[] { "/wait 100", "/screen", "/click Clock", "/screen", "/wait 3500", "/screen" }));
+            string[] screens = ExampleRun.Screens(ExampleRun.Run(new[] { "/wait 100", "/screen", "/click Clock", "/screen", "/wait 3500", "/screen" }));
             Assert.Matches(@"\nReports\n\d{1,2}:\d{2}", screens[0]);
             Assert.Contains("1993", screens[1]);
             Assert.DoesNotContain("1993", screens[2]);

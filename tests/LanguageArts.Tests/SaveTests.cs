@@ -50,10 +50,9 @@ namespace MINELIX.LanguageArts.Tests
                 "/click Close Career Progress", "/click Load", "/wait", "/screen", "Exit",
             });
             Assert.Contains("Betsy: Oh, hello dear. Welcome back from your little break.", output);
-            string[] screens = output.Split(new[] { "---- screen ----" }, System.StringSplitOptions.None);
-            Assert.Contains("[white] File\n", screens[1]);
-            Assert.Contains("\nSave\nQuit\n", screens[1]);
-            screens = screens.Skip(1).ToArray();
+            string[] screens = ExampleRun.Screens(output);
+            Assert.Contains("[white] File\n", screens[0]);
+            Assert.Contains("\nSave\nQuit\n", screens[0]);
             Assert.Contains("Heading Up <color=green>√</color>", screens[1]);
             Assert.Contains("Load\n2\n3\n6\nCreate", screens[1]);
             Assert.Contains("Best:\n2\n3\n6\n", screens[1]);

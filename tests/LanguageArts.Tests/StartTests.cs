@@ -110,7 +110,7 @@ namespace MINELIX.LanguageArts.Tests
                 "ALWAYS MOVE UP", "/click B", "/click Step", "/screen", "/click Step", "/wait", "/screen", "/click Stop", "/screen",
                 "/click Play", "/click Pause", "/wait", "/screen", "/click PlayFaster", "/wait", "/screen",
             });
-            string[] screens = output.Split(new[] { "---- screen ----" }, System.StringSplitOptions.None).Skip(1).ToArray();
+            string[] screens = ExampleRun.Screens(output);
             Assert.Contains("1/3", screens[0]);
             Assert.Contains("Grid buttons enabled: Next Last", screens[0]);
             Assert.Contains("3/3", screens[1]);
