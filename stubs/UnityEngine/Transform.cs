@@ -30,7 +30,7 @@ namespace UnityEngine
             set { this.localPosition = this.parent == null ? value : this.parent.InverseTransformPoint(value); }
         }
 
-        public Vector3 lossyScale
+        internal Vector3 lossyScale
         {
             get { return this.parent == null ? this.localScale : Vector3.Scale(this.parent.lossyScale, this.localScale); }
         }

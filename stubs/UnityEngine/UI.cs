@@ -58,7 +58,7 @@ namespace UnityEngine.UI
         public string text = string.Empty;
         public UnityEvent<string> onEndEdit = new UnityEvent<string>();
 
-        public bool isFocused { get; private set; }
+        internal bool isFocused { get; private set; }
 
         public void ActivateInputField()
         {
