@@ -66,11 +66,6 @@ namespace UnityEngine
         {
             return base.GetHashCode();
         }
-
-        public override string ToString()
-        {
-            return this.name;
-        }
     }
 
     /// <summary>
