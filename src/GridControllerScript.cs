@@ -437,9 +437,9 @@ namespace MINELIX.LanguageArts
         internal void StopPlayer()
         {
             bool wasPlaying = false;
-            // While a coroutine is moving pawns, the reset is left to that coroutine after its
-            // animation, so the grid is not swapped mid-animation.
-            if(this.PlayerState == GridPlayerState.StepMoving || this.PlayerState == GridPlayerState.Playing || this.PlayerState == GridPlayerState.PlayingFaster)
+            // While a coroutine is moving pawns, even one paused during its animation, the reset
+            // is left to that coroutine after its animation, so the grid is not swapped mid-animation.
+            if(this.PlayerState == GridPlayerState.StepMoving || this.PlayerState == GridPlayerState.Playing || this.PlayerState == GridPlayerState.PlayingFaster || this.gridView.IsAnimating)
             {
                 wasPlaying = true;
             }

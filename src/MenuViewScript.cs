@@ -26,7 +26,8 @@ namespace MINELIX.LanguageArts
         internal MenuHeaderScript HoveredMenuHeader { get; set; }
         internal MenuScript HoveredMenu { get; set; }
         /// <summary>
-        /// Filled in the constructor from the serialized menu fields.
+        /// Filled in Awake from the serialized menu fields, which are not yet set when the
+        /// constructor runs.
         /// </summary>
         internal MenuScript[] AllMenus;
 
@@ -34,6 +35,10 @@ namespace MINELIX.LanguageArts
         {
             this.HoveredMenuHeader = null;
             this.HoveredMenu = null;
+        }
+
+        private void Awake()
+        {
             this.AllMenus = new MenuScript[] { this.osMenu, this.fileMenu, this.editMenu, this.labelsMenu, this.reportsMenu };
         }
 

@@ -225,9 +225,9 @@ namespace MINELIX.LanguageArts
 
         public void Merge(ObjectivesProgress progress)
         {
-            // Adds the stored count to the live total rather than replacing it, so merging the
-            // same save twice counts its hints twice.
-            progress.TotalHintsCount += this.hintCount;
+            // Replaces the live total with the stored count, so merging the same save twice
+            // keeps it unchanged.
+            progress.TotalHintsCount = this.hintCount;
             foreach (var item in this.achievements)
             {
                 this.MergeAchievement(item);

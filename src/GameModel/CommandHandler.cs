@@ -348,6 +348,12 @@ namespace MINELIX.LanguageArts.GameModel
             if (args.Length == 2 && string.Equals(args[0], "Rule", StringComparison.InvariantCultureIgnoreCase)
                 && string.Equals(args[1], "Set", StringComparison.InvariantCultureIgnoreCase))
             {
+                if (!Data.CurrentLevel.IsModifiableRuleSet(RulesController.rulesView.DisplayRuleSet))
+                {
+                    AppendUserInputError(response, string.Format("Changes to the {0} rule set are not allowed.", RulesController.rulesView.DisplayRuleSet.AppliesTo));
+                    return response;
+                }
+
                 // The universal set is emptied rather than removed, so ALL always stays in the
                 // level; only this path adds to RuleSetsRemoved.
                 if (RulesController.rulesView.DisplayRuleSet.IsUniversalRuleSet)

@@ -114,8 +114,8 @@ namespace MINELIX.LanguageArts.GameModel
 			int entries = this.FindTotalEntries ();
 			string sample = this.FindSampleError ();
 
-			// Example: 3 errors over 40 entries gives 0.075, shown as "7.5%".
-			double rate = (double)errors / (double)entries;
+			// Example: 3 errors over 40 entries gives 0.075, shown as "7.5%". No entries give 0.
+			double rate = entries == 0 ? 0.0 : (double)errors / (double)entries;
 			string percentage = string.Format ("{0:0.0}%", rate * 100.0);
 
 			string key = "ERROR_RATE,1";
@@ -234,7 +234,7 @@ namespace MINELIX.LanguageArts.GameModel
 				return string.Empty;
 			}
 
-			return sampleErrors [ this.Rand.Next (0, sampleErrors.Count - 1) ];
+			return sampleErrors [ this.Rand.Next (0, sampleErrors.Count) ];
 		}
 
 		private int FindTotalRulesFromBestRuleSolutions ()

@@ -441,7 +441,7 @@ namespace MINELIX.LanguageArts.GameModel
         /// <param name="lineNumber">The current line number to use for error reporting</param>
         private void ParseGrids(UserDefinedLevel level, string gridsSource, int gridCount, string fileName, int lineNumber)
         {
-            // Store the original line number before the update
+            // The line before the current grid block, set as each block starts
             var originalLineNumber = lineNumber;
 
             using (var sr = new StringReader(gridsSource))
@@ -451,6 +451,7 @@ namespace MINELIX.LanguageArts.GameModel
                 // on. Each tag is followed by a full grid.
                 for (var gridNumberMinusOne = 0; gridNumberMinusOne < gridCount; gridNumberMinusOne++)
                 {
+                    originalLineNumber = lineNumber;
                     // Read CharactersStart1, ColorStart1 CharactersEnd1, ColorsEnd1, etc.
                     var currentLine = sr.ReadLine();
                     lineNumber++;
@@ -465,6 +466,7 @@ namespace MINELIX.LanguageArts.GameModel
 
                     // Read the character Starting Grid into the gridSource character array
                     var startChars = this.ReadFullGrid(level, sr, fileName, lineNumber);
+                    lineNumber += level.Rows * 2 + 1;
 
                     char[,] startColors = null;
                     if (level.IsColorEnabled)
@@ -480,6 +482,7 @@ namespace MINELIX.LanguageArts.GameModel
 
                         // Read the colors in the Starting Grid
                         startColors = this.ReadFullGrid(level, sr, fileName, lineNumber);
+                        lineNumber += level.Rows * 2 + 1;
                     }
 
                     currentLine = sr.ReadLine();
@@ -493,6 +496,7 @@ namespace MINELIX.LanguageArts.GameModel
 
                     // Read the character Solution Grid into the gridSource character array
                     var endChars = this.ReadFullGrid(level, sr, fileName, lineNumber);
+                    lineNumber += level.Rows * 2 + 1;
 
                     char[,] endColors = null;
                     if (level.IsColorEnabled)
@@ -540,6 +544,7 @@ namespace MINELIX.LanguageArts.GameModel
                     if (level.IsColorEnabled)
                     {
                         solutionColorString = this.ReadCells(grid, endColors, fileName, lineNumber, true);
+                        lineNumber += (grid.Rows + 1) * 2;
                     }
 
                     level.StartGrids.Add(grid);

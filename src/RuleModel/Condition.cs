@@ -60,7 +60,7 @@ namespace MINELIX.LanguageArts.RuleModel {
 			if (IsConstant)
 				return (ConstantValue ? "ALWAYS" : "NEVER");
 			
-			return "IF " + Expression.ToString();
+			return "IF " + Expression;
 			
 		}
 		

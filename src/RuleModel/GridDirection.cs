@@ -104,7 +104,7 @@ namespace MINELIX.LanguageArts.RuleModel {
         		case "UL": return "UP-LEFT";
         		case "UR": return "UP-RIGHT";
         		case "DL": return "DOWN-LEFT";
-        		case "DR": return "DOWN-RiGHT";
+        		case "DR": return "DOWN-RIGHT";
         		case "HR": return "HERE";
         
         	}

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -103,7 +104,7 @@ namespace MINELIX.LanguageArts.Scripts
         {
             // Formats with 11 decimals and then trims trailing zeros and the point. For example,
             // 2.5 becomes "2.50000000000" and then "2.5".
-            string result = this.CurrentNumber.ToString("F11");
+            string result = this.CurrentNumber.ToString("F11", CultureInfo.InvariantCulture);
             while (result.Contains(".") && result.EndsWith("0"))
             {
                 result = result.Substring(0, result.Length - 1);
@@ -134,7 +135,7 @@ namespace MINELIX.LanguageArts.Scripts
             // Long results switch to 11 significant digits, which may produce exponent notation.
             if (result.Length >= 12)
             {
-                return this.CurrentNumber.ToString("G11");
+                return this.CurrentNumber.ToString("G11", CultureInfo.InvariantCulture);
             }
 
             return result;
@@ -169,7 +170,7 @@ namespace MINELIX.LanguageArts.Scripts
                 {
                     // Appending the digit to the shown string keeps any padded zeros. For example,
                     // "3.0" followed by 5 parses as 3.05.
-                    this.CurrentNumber = decimal.Parse(currentNumberString + symbol);
+                    this.CurrentNumber = decimal.Parse(currentNumberString + symbol, CultureInfo.InvariantCulture);
                     this.PadZeros = 0;
                 }
 
@@ -180,6 +181,13 @@ namespace MINELIX.LanguageArts.Scripts
 
             if (symbol == '±') // note this is not the keyboard - symbol
             {
+                // After '=', the result has moved to PreviousNumber, so it is brought back to be
+                // negated.
+                if (this.IsEqualsLastPressed)
+                {
+                    this.CurrentNumber = this.PreviousNumber;
+                    this.IsEqualsLastPressed = false;
+                }
                 this.CurrentNumber *= -1;
                 this.UpdateDisplay();
                 return;

@@ -37,8 +37,9 @@ namespace MINELIX.LanguageArts.Scripts
                 }
                 else
                 {
-                    // The date keeps today's month and day but always uses the year 1993.
-                    System.DateTime gameDate = new System.DateTime(1993, currentTime.Month, currentTime.Day);
+                    // The date keeps today's month and day but always uses the year 1993, which
+                    // has no 29 February, so that day shows as the 28th.
+                    System.DateTime gameDate = new System.DateTime(1993, currentTime.Month, System.Math.Min(currentTime.Day, System.DateTime.DaysInMonth(1993, currentTime.Month)));
                     textGO.text = gameDate.ToShortDateString();
                     // Returning here keeps the time below from overwriting the date this frame.
                     return;

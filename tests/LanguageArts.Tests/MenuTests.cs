@@ -1,5 +1,7 @@
 using System;
+using System.Globalization;
 using System.IO;
+using System.Threading;
 using System.Linq;
 using MINELIX.LanguageArts.GameModel;
 using MINELIX.LanguageArts.Scripts;
@@ -65,16 +67,28 @@ namespace MINELIX.LanguageArts.Tests
             Assert.DoesNotContain("\n7\n", screens[4]);
         }
 
-        [Fact]
-        public void TheCalculatorKeepsTheSignOfADecimal()
+        [Theory]
+        [InlineData("3±.5", "en-US", "-3.5")]
+        [InlineData("12+7=±", "en-US", "-19")]
+        [InlineData("2.55", "de-DE", "2.55")]
+        public void TheCalculatorKeepsTheSignAndTheDecimalPoint(string keys, string culture, string shown)
         {
-            var calculator = new GameObject("Calculator").AddComponent<CalculatorWindowScript>();
-            calculator.displayText = calculator.gameObject.AddComponent<Text>();
-            foreach (char key in "3±.5")
+            CultureInfo before = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo(culture);
+            try
             {
-                calculator.ButtonClick(key);
+                var calculator = new GameObject("Calculator").AddComponent<CalculatorWindowScript>();
+                calculator.displayText = calculator.gameObject.AddComponent<Text>();
+                foreach (char key in keys)
+                {
+                    calculator.ButtonClick(key);
+                }
+                Assert.Equal(shown, calculator.displayText.text);
             }
-            Assert.Equal("-3.5", calculator.displayText.text);
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = before;
+            }
         }
 
         /// <summary>

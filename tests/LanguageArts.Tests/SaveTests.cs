@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using System.Text;
+using MINELIX.LanguageArts.GameModel;
 using Xunit;
 
 namespace MINELIX.LanguageArts.Tests
@@ -93,6 +94,25 @@ namespace MINELIX.LanguageArts.Tests
                 SaveTests.StartWith(save, "a.lvl", SaveTests.WallsLevel, "b.lvl", SaveTests.WallsLevel));
             Assert.Contains("Language Arts: A maximum of 8 user defined levels is allowed. Halting further reads of user defined levels.",
                 SaveTests.StartWith(save, Enumerable.Range(1, 9).SelectMany(i => new[] { i + ".lvl", SaveTests.WallsLevel.Replace("Around the Wall", "Wall " + i) }).ToArray()));
+        }
+
+        [Fact]
+        public void LoadingASaveRestoresItsHintCount()
+        {
+            ObjectivesProgress progress = GameData.GetInstance().Progress;
+            int hints = progress.TotalHintsCount;
+            try
+            {
+                progress.TotalHintsCount = 3;
+                var saved = new SerializableProgress(progress);
+                progress.TotalHintsCount = 5;
+                saved.Merge(progress);
+                Assert.Equal(3, progress.TotalHintsCount);
+            }
+            finally
+            {
+                progress.TotalHintsCount = hints;
+            }
         }
 
         /// <summary>

@@ -48,6 +48,32 @@ namespace MINELIX.LanguageArts.Tests
         }
 
         [Fact]
+        public void DeleteRuleSetKeepsASetTheLevelLocks()
+        {
+            GameControllerScript controller = ResourceTests.SceneController();
+            RulesControllerScript rules = controller.rulesController;
+            GameData data = GameData.GetInstance();
+            GameLevel current = data.CurrentLevel;
+            var level = new PuzzleC03();
+            controller.rulesController = controller.gameObject.AddComponent<RulesControllerScript>();
+            controller.rulesController.rulesView = controller.gameObject.AddComponent<RulesViewScript>();
+            controller.rulesController.rulesView.DisplayRuleSet = level.Rules["I"];
+            data.CurrentLevel = level;
+            CommandHandler.GetInstance().GameController = controller;
+            try
+            {
+                DialogStatement reply = CommandHandler.GetInstance().ProcessCommand("Delete Rule Set", Command.Delete, new[] { "Rule", "Set" });
+                Assert.Contains("Changes to the I rule set are not allowed.", reply.Text);
+                Assert.True(level.Rules.ContainsKey("I"));
+            }
+            finally
+            {
+                controller.rulesController = rules;
+                data.CurrentLevel = current;
+            }
+        }
+
+        [Fact]
         public void ChildsPlayRefusesPaintedEmptyCells()
         {
             var level = new Senior02();

@@ -109,6 +109,7 @@ namespace MINELIX.LanguageArts.Tests
                 "/screen", "/click Next", "/click Last", "/screen", "/click Previous", "/click First", "/screen",
                 "ALWAYS MOVE UP", "/click B", "/click Step", "/screen", "/click Step", "/wait", "/screen", "/click Stop", "/screen",
                 "/click Play", "/click Pause", "/wait", "/screen", "/click PlayFaster", "/wait", "/screen",
+                "/click Stop", "/click Play", "/click Pause", "/click Stop", "/screen", "/wait", "/screen",
             });
             string[] screens = ExampleRun.Screens(output);
             Assert.Contains("1/3", screens[0]);
@@ -128,6 +129,9 @@ namespace MINELIX.LanguageArts.Tests
             Assert.Contains("Player buttons enabled: Stop Step Play PlayFaster", screens[6]);
             Assert.Contains("Cycles: 2", screens[7]);
             Assert.Contains("Player buttons enabled: Stop\n", screens[7]);
+            Assert.Contains("Cycles: 1", screens[8]);
+            Assert.Contains("Cycles: 0", screens[9]);
+            Assert.DoesNotContain("Unable to find pawn", output);
         }
 
         [Fact]

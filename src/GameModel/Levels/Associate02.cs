@@ -104,11 +104,18 @@ namespace MINELIX.LanguageArts.GameModel.Levels
                         //If any character is in out of order return false immediately.
                         if (checkCell.Occupant.LiteralValue > refChar)
                             return false;
+
+                        // A lower row whose reference letter also fits would be the right one.
+                        for (int k = i + 1; k < startGrid.Rows - 1; k++)
+                        {
+                            if (checkCell.Occupant.LiteralValue <= startGrid.GetCell(k, refLetterCol).Occupant.LiteralValue)
+                                return false;
+                        }
                     }
                 }
 
-                //Shouldn't be any gaps between the letters of a row
-                if (rowString.ToString().Trim().Contains(" "))
+                //Shouldn't be any gaps between the letters of a row, nor before them
+                if (rowString.ToString().TrimEnd().Contains(" "))
                     return false;
             }
 

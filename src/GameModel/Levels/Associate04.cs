@@ -40,6 +40,15 @@ namespace MINELIX.LanguageArts.GameModel.Levels
                 return false;
             }
 
+            // Each date must start its original line, at the far left.
+            for (int i = 0; i < startGrid.Rows; i++)
+            {
+                if (startGrid.GetCell(i, 0).HasOccupant != checkGrid.GetCell(i, 0).HasOccupant)
+                {
+                    return false;
+                }
+            }
+
             return true;
         }
 

@@ -22,9 +22,9 @@ namespace MINELIX.LanguageArts.GameModel.Levels
 
         public override DialogStatement HandleUserTextInput(DialogSession dialog, string input) {
             if (dialog.Statements[dialog.CurrentIndex].Reference == "EnterName") {
-                // A name is accepted only if it is at most 12 characters and every character is a
-                // letter or a space, so an empty string passes and is stored as the player name.
-                bool isValid = input.Length <= 12;
+                // A name is accepted only if it is at most 12 characters, not blank, and every
+                // character is a letter or a space.
+                bool isValid = input.Length <= 12 && input.Trim().Length > 0;
                 foreach (char c in input) {
                     if (c != ' ' && ! char.IsLetter(c)) isValid = false;
                 }

@@ -36,10 +36,9 @@ namespace MINELIX.LanguageArts.GameModel.Levels
 			
             // The length checks reject boards holding extra words or leftover letters beside the
             // expected ones, e.g. "COLOR" plus the trash gives exactly 2 tokens.
-            if (solution.Contains("COLOUR") && produced[0] == "COLOR" && produced.Length == 2)
+            // RECOLOUR contains COLOUR, so COLOUR must start the grid.
+            if (solution.StartsWith("COLOUR") && produced[0] == "COLOR" && produced.Length == 2)
                 return true;
-            // HONOUR is checked before UNFAVOUR and RECOLOUR, but none of the four start words
-            // contains another, so the order of these checks does not change the result.
             if (solution.Contains("HONOUR") && produced[0] == "HONOR" && produced[1] == "COURT" && produced.Length == 3)
                 return true;
             if (solution.Contains("UNFAVOUR") && produced[0] == "UNFAVOR" && produced.Length == 2)
