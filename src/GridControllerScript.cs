@@ -437,8 +437,8 @@ namespace MINELIX.LanguageArts
         internal void StopPlayer()
         {
             bool wasPlaying = false;
-            // While a coroutine is moving pawns, even one paused during its animation, the reset
-            // is left to that coroutine after its animation, so the grid is not swapped mid-animation.
+            // While a coroutine is moving pawns, the reset is left to that coroutine after its
+            // animation, so the grid is not swapped mid-animation.
             if(this.PlayerState == GridPlayerState.StepMoving || this.PlayerState == GridPlayerState.Playing || this.PlayerState == GridPlayerState.PlayingFaster || this.gridView.IsAnimating)
             {
                 wasPlaying = true;

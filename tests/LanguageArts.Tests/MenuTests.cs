@@ -1,8 +1,8 @@
 using System;
 using System.Globalization;
 using System.IO;
-using System.Threading;
 using System.Linq;
+using System.Threading;
 using MINELIX.LanguageArts.GameModel;
 using MINELIX.LanguageArts.Scripts;
 using UnityEngine;
