@@ -588,7 +588,7 @@ namespace MINELIX.LanguageArts
             PuzzleGrid grid = Data.CurrentLevel.ActiveGrid;
 
             //Cell content scaled relative to cell size.
-            Vector3 textScale = new Vector3((float) CellSize / 100f, (float) CellSize / 100f, 1);
+            Vector3 textScale = new Vector3(CellSize / 100f, CellSize / 100f, 1);
             Vector3 bgScale = textScale * 1.0f;
 
             // The background array exists only when colour or a colour background is on. Otherwise

@@ -402,7 +402,7 @@ namespace MINELIX.LanguageArts {
             RuleToken token = null;
             // Prefer directions, if given a choice
             foreach (var item in GridDirection.AllDirections) {
-                if ((object)item == (object)GridDirection.Up || (object)item == (object)GridDirection.Down) {
+                if (item == GridDirection.Up || item == GridDirection.Down) {
                     // Don't allow these to be discovered
                     continue;
                 }

@@ -256,7 +256,7 @@ namespace MINELIX.LanguageArts.GameModel
 
 		private string FindSolutionAverageRules ()
 		{
-			double total = (double)this.FindTotalRulesFromBestRuleSolutions ();
+			double total = this.FindTotalRulesFromBestRuleSolutions ();
 			double count = this.FindTotalLevelCount ();
 
 			// Example: 30 best-solution rules over 12 levels gives 2.5, formatted with at most two

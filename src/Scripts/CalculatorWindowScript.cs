@@ -146,7 +146,7 @@ namespace MINELIX.LanguageArts.Scripts
             if (char.IsDigit(symbol))
             {
                 // Converts the digit character to its value, so '7' becomes 7.
-                decimal digit = (decimal)(symbol - '0');
+                decimal digit = symbol - '0';
                 string currentNumberString = this.GetCurrentNumberString();
 
                 // Digit entry stops once the display string reaches 10 characters.
