@@ -202,11 +202,8 @@ namespace MINELIX.LanguageArts
                 this.Data.CurrentLevel.CreateNewRules();
             }
 
-            float gridWidth = 0;
             // Only the first entry yields before the grid is set up; later entries rely on the
             // layout already being valid.
-            gridWidth = this.gridController.gridView.gridPanel.GetComponent<RectTransform>().rect.width;
-
             this.gameView.ShowLevelDisplayUI();
             if (this.firstGridResizeComplete == false)
             {
@@ -388,8 +385,7 @@ namespace MINELIX.LanguageArts
         private string GetGameDataJson(bool prettyPrint)
         {
             SerializableGameData serializableData = new SerializableGameData(this.Data);
-            string json = JsonUtility.ToJson(serializableData, prettyPrint);
-            return json;
+            return JsonUtility.ToJson(serializableData, prettyPrint);
         }
 
         /// <summary>
@@ -1143,9 +1139,7 @@ namespace MINELIX.LanguageArts
                 if (isAReplacement)
                 {
                     this.Data.CurrentLevel.Stats.RulesModified++;
-                    RuleSet dr = this.rulesController.rulesView.DisplayRuleSet;
-
-                    dr.Rules[ruleIndex] = rule;
+                    this.rulesController.rulesView.DisplayRuleSet.Rules[ruleIndex] = rule;
                     this.rulesController.rulesView.UpdateRulesDisplay();
                     this.ShowUserInputResponse(text, string.Format("Replaced rule {0} of rule set '{1}'.", (ruleIndex + 1).ToString(), this.rulesController.rulesView.DisplayRuleSet.AppliesTo));
                 }

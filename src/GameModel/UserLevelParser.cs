@@ -32,7 +32,6 @@ namespace MINELIX.LanguageArts.GameModel
             // A null or -1 below means "header field not read yet". The five header fields must
             // therefore come first, in the fixed order Name, Goal, Rows, Columns, Colored, one per
             // line.
-            bool isColorEnabled = true;
             string levelName = null;
             string goal = null;
             int rows = -1;
@@ -91,7 +90,7 @@ namespace MINELIX.LanguageArts.GameModel
                             // The level is built on the sixth line, the first one after the
                             // header. That same line then falls through to the section parsing
                             // below instead of being skipped.
-                            result = new UserDefinedLevel(levelID, levelName, goal, rows, columns, colorEnabled == isColorEnabled);
+                            result = new UserDefinedLevel(levelID, levelName, goal, rows, columns, colorEnabled == true);
                         }
 
                         if (readingGridsData == false)

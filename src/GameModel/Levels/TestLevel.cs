@@ -46,13 +46,9 @@ namespace MINELIX.LanguageArts.GameModel.Levels
                 "DEF"),
             };
 
-            // The counter is incremented but never read.
-            var i = 0;
-
             foreach (var grid in grids)
             {
                 this.StartGrids.Add(grid);
-                i++;
             }
 
             this.CurrentStartGridIndex = 0;
