@@ -506,7 +506,6 @@ namespace MINELIX.LanguageArts
             WallImages.Clear();
 
             //Create wall borders based on level design
-            var wT = 3f;
             for (var r = 0; r < grid.Rows; r++)
             {
                 for (var c = 0; c < grid.Columns; c++)
@@ -527,7 +526,7 @@ namespace MINELIX.LanguageArts
                         // -142.5).
                         var wallPos = new Vector2(HorizontalPadding + (c * CellSize), VerticalPadding - (r + 0.5f) * CellSize);
                         wallRectTransform.localPosition = wallPos;
-                        wallRectTransform.sizeDelta = new Vector2(wT, CellSize);
+                        wallRectTransform.sizeDelta = new Vector2(WallThickness, CellSize);
                     }
 
                     if (up)
@@ -537,7 +536,7 @@ namespace MINELIX.LanguageArts
                         var wallRectTransform = wall.GetComponent<RectTransform>();
                         var wallPos = new Vector2(HorizontalPadding + (c + 0.5f) * CellSize, VerticalPadding - (r * CellSize));
                         wallRectTransform.localPosition = wallPos;
-                        wallRectTransform.sizeDelta = new Vector2(CellSize, wT);
+                        wallRectTransform.sizeDelta = new Vector2(CellSize, WallThickness);
                     }
                 }
             }

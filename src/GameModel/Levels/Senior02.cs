@@ -109,7 +109,7 @@ namespace MINELIX.LanguageArts.GameModel.Levels
 
             // See if next x characters are occupants
             //
-            for (int i = col; i < col + 5; i++)
+            for (int i = col; i < col + bigWordSize; i++)
             {
                 GridCell cell = grid.GetCell(row, i);
 
