@@ -1009,7 +1009,7 @@ namespace MINELIX.LanguageArts
             if (text.ToUpperInvariant().Contains("VOGON") || text.ToUpperInvariant().Contains("POETRY"))
             {
                 Achievement.TriviaTotal.UpdateStat(1);
-                DialogStatement ds = new DialogStatement(Character.NewEmployee1, DialogResponseType.PlayerInput, null, this.Data.Trivia.GetNextVogonPoentryLine());
+                DialogStatement ds = new DialogStatement(Character.NewEmployee1, DialogResponseType.PlayerInput, null, this.Data.Trivia.GetNextVogonPoetryLine());
 
                 this.textController.ShowDialog(ds);
                 return;

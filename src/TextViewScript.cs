@@ -82,9 +82,9 @@ namespace MINELIX.LanguageArts
 			if (resultsRectTransform.rect.height < 90f && this.VisibleDialogPanels.Count > 0)
 			{
 				// The outer result panel is getting full, so drop the oldest dialog.
-				var removedPanel1 = this.VisibleDialogPanels.Dequeue();
-				removedPanel1.transform.SetParent(null);
-				UnityEngine.Object.Destroy(removedPanel1);
+				var removedPanel = this.VisibleDialogPanels.Dequeue();
+				removedPanel.transform.SetParent(null);
+				UnityEngine.Object.Destroy(removedPanel);
 			}
 
 			// The new panel is enqueued last, so dequeuing always removes the oldest visible

@@ -30,7 +30,7 @@ namespace MINELIX.LanguageArts
         /// Lines are handed out once each in file order; after the last one a fixed message is
         /// returned.
         /// </summary>
-        internal string GetNextVogonPoentryLine()
+        internal string GetNextVogonPoetryLine()
         {
             if (VogonPoetryIndex >= VogonPoetry.Count)
                 return "I'm afraid I've already told you all the Vogon poetry that I know.";

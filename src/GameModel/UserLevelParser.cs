@@ -533,7 +533,7 @@ namespace MINELIX.LanguageArts.GameModel
                     // The start grid's text form becomes the dictionary key. Two grids with
                     // identical start text share one solution entry, and the later grid overwrites
                     // it.
-                    var initialCharIdentiferString = grid.ToString();
+                    var initialCharIdentifierString = grid.ToString();
                     var solutionCharSolutionString = this.ReadCells(grid, endChars, fileName, lineNumber, false);
 
                     // Update the line numbers for color parsing if color is used
@@ -549,11 +549,11 @@ namespace MINELIX.LanguageArts.GameModel
                     level.StartGrids.Add(grid);
                     // The character solution is always stored. The colour solution is stored only
                     // when colour is enabled.
-                    level.CharacterSolutions[initialCharIdentiferString] = solutionCharSolutionString;
+                    level.CharacterSolutions[initialCharIdentifierString] = solutionCharSolutionString;
 
                     if (level.IsColorEnabled)
                     {
-                        level.ColorSolutions[initialCharIdentiferString] = solutionColorString;
+                        level.ColorSolutions[initialCharIdentifierString] = solutionColorString;
                     }
                 }
             }

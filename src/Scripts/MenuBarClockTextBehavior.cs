@@ -13,11 +13,11 @@ namespace MINELIX.LanguageArts.Scripts
 
         private System.DateTime toggleTime;
 
-        private Text textGO;
+        private Text clockText;
         
         private void Start()
         {
-            this.textGO = this.GetComponent<Text>();
+            this.clockText = this.GetComponent<Text>();
         }
         
         void Update()
@@ -40,13 +40,13 @@ namespace MINELIX.LanguageArts.Scripts
                     // The date keeps today's month and day but always uses the year 1993, which
                     // has no 29 February, so that day shows as the 28th.
                     System.DateTime gameDate = new System.DateTime(1993, currentTime.Month, System.Math.Min(currentTime.Day, System.DateTime.DaysInMonth(1993, currentTime.Month)));
-                    textGO.text = gameDate.ToShortDateString();
+                    clockText.text = gameDate.ToShortDateString();
                     // Returning here keeps the time below from overwriting the date this frame.
                     return;
                 }
             }
             string timeString = currentTime.ToShortTimeString();
-            textGO.text = timeString;
+            clockText.text = timeString;
         }
 
         /// <summary>

@@ -100,11 +100,11 @@ namespace MINELIX.LanguageArts.Scripts
                 // Group 0 is never counted, and AllLevels needs at least 5 groups.
                 for (int i = 1; i <= 4; i++)
                 {
-                    GameLevelGroup groupAdmin = data.AllLevels[i];
-                    for (int j = 0; j < groupAdmin.Levels.Count; j++)
+                    GameLevelGroup group = data.AllLevels[i];
+                    for (int j = 0; j < group.Levels.Count; j++)
                     {
-                        GameLevel levelAdmin = groupAdmin.Levels[j];
-                        if (levelAdmin.HasBeenSolved)
+                        GameLevel level = group.Levels[j];
+                        if (level.HasBeenSolved)
                         {
                             awardAmount += 1000;
                         }

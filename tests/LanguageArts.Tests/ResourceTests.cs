@@ -37,8 +37,8 @@ namespace MINELIX.LanguageArts.Tests
             var trivia = new TriviaData();
             string[] lines = Resources.Load<TextAsset>("VogonPoetry").text.TrimEnd('\n').Split('\n');
             Assert.True(lines.Length >= 3);
-            Assert.Equal(lines, lines.Select(_ => trivia.GetNextVogonPoentryLine()).ToArray());
-            Assert.Equal("I'm afraid I've already told you all the Vogon poetry that I know.", trivia.GetNextVogonPoentryLine());
+            Assert.Equal(lines, lines.Select(_ => trivia.GetNextVogonPoetryLine()).ToArray());
+            Assert.Equal("I'm afraid I've already told you all the Vogon poetry that I know.", trivia.GetNextVogonPoetryLine());
         }
 
         /// <summary>

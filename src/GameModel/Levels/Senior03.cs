@@ -26,7 +26,7 @@ namespace MINELIX.LanguageArts.GameModel.Levels
             string startString = startGrid.ToString();
             string checkString = checkGrid.ToString();
 
-            int wordCount = 0;
+            int charCount = 0;
 
             // Every character other than newline, space, '*' or '0' is counted, including
             // punctuation. For example, "YOU ARE." adds 7.
@@ -34,7 +34,7 @@ namespace MINELIX.LanguageArts.GameModel.Levels
             {
                 if (startString[i] != '\n' && startString[i] != ' ' && startString[i] != '*' && startString[i] != '0')
                 {
-                    wordCount++;
+                    charCount++;
                 }
             }
 
@@ -43,14 +43,14 @@ namespace MINELIX.LanguageArts.GameModel.Levels
             // For example, "YOU ARE." gives 2.
             string[] startWords = startString.Split(separators, StringSplitOptions.RemoveEmptyEntries);
 
-            int charCount = startWords.Length;
+            int wordCount = startWords.Length;
 
 
             // Now check the values of the word count and character count
             //
-            char[] separators2 = new char[] { ' ', '\n', '*' };
+            char[] checkSeparators = new char[] { ' ', '\n', '*' };
             // '0' is not a separator here, so a count such as "10" stays one token.
-            string[] checkVals = checkString.Split(separators2, StringSplitOptions.RemoveEmptyEntries);
+            string[] checkVals = checkString.Split(checkSeparators, StringSplitOptions.RemoveEmptyEntries);
 
             // Any leftover letter or a third number gives a token count other than two, and that
             // fails.
@@ -59,22 +59,22 @@ namespace MINELIX.LanguageArts.GameModel.Levels
                 return false;
             }
 
-            int checkWordCount = -1;
             int checkCharCount = -1;
+            int checkWordCount = -1;
 
             // The left token is compared with the word count from the split, and the right token
             // with the character count.
-            if (!int.TryParse(checkVals[0], out checkCharCount))
+            if (!int.TryParse(checkVals[0], out checkWordCount))
             {
                 return false;
             }
 
-            if (!int.TryParse(checkVals[1], out checkWordCount))
+            if (!int.TryParse(checkVals[1], out checkCharCount))
             {
                 return false;
             }
 
-            return (checkWordCount == wordCount) && (charCount == checkCharCount);
+            return (checkCharCount == charCount) && (wordCount == checkWordCount);
         }
 
 
