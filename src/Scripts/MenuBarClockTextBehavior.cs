@@ -45,8 +45,7 @@ namespace MINELIX.LanguageArts.Scripts
                     return;
                 }
             }
-            string timeString = currentTime.ToShortTimeString();
-            clockText.text = timeString;
+            clockText.text = currentTime.ToShortTimeString();
         }
 
         /// <summary>
